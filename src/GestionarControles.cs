@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+using UnityStandardAssets.Vehicles.Car;
+
+/// <summary>
+/// Holds the steering buttons and the tilt control for the two driving modes.
+/// </summary>
+public class GestionarControles : MonoBehaviour
+{
+    public GameObject botonIzquierda;
+    public GameObject botonDerecha;
+    public GameObject controlTilt;
+    
+}

@@ -1,0 +1,105 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+using UnityStandardAssets.Vehicles.Car;
+
+public class GestionarGarage : MonoBehaviour
+{
+
+    public Text txtVelocidad;
+    public Text txtNitros;
+    public Text txtMonedas;
+    public AudioSource click;
+    private bool haySonido;
+
+    private int nitros;
+    private int velocidad;
+    private int monedas;
+
+
+    // Use this for initialization
+    void Start()
+    {
+        // Sound counts as on unless the saved value is exactly "OFF", so a missing key means on.
+        haySonido = PlayerPrefs.GetString("sonido") != "OFF";
+        if (haySonido)
+        {
+            this.GetComponent<AudioSource>().Play();
+        }
+        // A missing key reads as 0, which MenuManager avoids by seeding defaults first.
+        nitros = PlayerPrefs.GetInt("nitros");
+        velocidad = PlayerPrefs.GetInt("maxSpeed");
+        monedas = PlayerPrefs.GetInt("monedas");
+        MostrarNitros();
+        MostrarVelocidad();
+        MostrarMonedas();
+    }
+
+    private void MostrarNitros()
+    {
+        txtNitros.text = nitros.ToString();
+    }
+
+    private void MostrarMonedas()
+    {
+        txtMonedas.text = monedas.ToString();
+    }
+
+    private void MostrarVelocidad()
+    {
+        txtVelocidad.text = velocidad.ToString() + "Km/h.";
+    }
+
+
+
+    public void VolverAtras()
+    {
+        if (haySonido)
+        {
+            click.Play();
+        }
+        SceneManager.LoadScene("menuPrincipal");
+    }
+
+    /// <summary>
+    /// A nitro costs 50 coins. Only the nitro count is saved here, so the coin deduction does not
+    /// reach PlayerPrefs.
+    /// </summary>
+    public void ComprarNitros()
+    {
+        if (monedas >= 50)
+        {
+            if (haySonido)
+            {
+                click.Play();
+            }
+            monedas -= 50;
+            nitros += 1;
+            MostrarNitros();
+            MostrarMonedas();
+            PlayerPrefs.SetInt("nitros", nitros);
+        }
+    }
+
+    public void ComprarVelocidad()
+    {
+        // Each upgrade costs 100 coins and adds 5 km/h, capped at 150: from 100 that is ten
+        // purchases. The coin deduction is not saved either.
+        if (monedas >= 100 && velocidad < 150)
+        {
+            if (haySonido)
+            {
+                click.Play();
+            }
+            monedas -= 100;
+            velocidad += 5;
+            MostrarVelocidad();
+            MostrarMonedas();
+            PlayerPrefs.SetInt("maxSpeed", velocidad);
+        }
+    }
+
+
+}
