@@ -13,5 +13,13 @@ public class GestionarControles : MonoBehaviour
     public GameObject botonIzquierda;
     public GameObject botonDerecha;
     public GameObject controlTilt;
-    
+
+    // Muestra los mandos del modo de conducción elegido en los ajustes y oculta los demás.
+    void Start()
+    {
+        bool botones = PlayerPrefs.GetString("modoDeConduccion") == "BUTTONS";
+        botonIzquierda.SetActive(botones);
+        botonDerecha.SetActive(botones);
+        controlTilt.SetActive(!botones);
+    }
 }

@@ -64,8 +64,7 @@ public class GestionarGarage : MonoBehaviour
     }
 
     /// <summary>
-    /// A nitro costs 50 coins. Only the nitro count is saved here, so the coin deduction does not
-    /// reach PlayerPrefs.
+    /// A nitro costs 50 coins. The nitro count and the coins left are saved.
     /// </summary>
     public void ComprarNitros()
     {
@@ -80,13 +79,14 @@ public class GestionarGarage : MonoBehaviour
             MostrarNitros();
             MostrarMonedas();
             PlayerPrefs.SetInt("nitros", nitros);
+            PlayerPrefs.SetInt("monedas", monedas);
         }
     }
 
     public void ComprarVelocidad()
     {
         // Each upgrade costs 100 coins and adds 5 km/h, capped at 150: from 100 that is ten
-        // purchases. The coin deduction is not saved either.
+        // purchases. The coins left are saved too.
         if (monedas >= 100 && velocidad < 150)
         {
             if (haySonido)
@@ -98,6 +98,7 @@ public class GestionarGarage : MonoBehaviour
             MostrarVelocidad();
             MostrarMonedas();
             PlayerPrefs.SetInt("maxSpeed", velocidad);
+            PlayerPrefs.SetInt("monedas", monedas);
         }
     }
 

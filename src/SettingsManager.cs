@@ -75,9 +75,9 @@ public class SettingsManager : MonoBehaviour
 
 
     /// <summary>
-    /// Private and not called here, so a button cannot reach it.
+    /// Opens the name panel; the name button calls it.
     /// </summary>
-    private void CambiarNombre()
+    public void CambiarNombre()
     {
         panelNombre.SetActive(true);
     }

@@ -345,6 +345,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 
 			// Instanciamos la clasificacion con cuatro vehiculos ya que ese es el numero maximo de vehiculos por pista
 			clasificacion = new GameObject[4];
+			cochesQueFaltan.Clear();
 
 			// Pre-ocultamos paneles que manejan la clasificacion y las pausas
 			panelClasificacion.SetActive(false);
@@ -413,7 +414,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 				float posicionX, posicionZ;
 				if (submallaRandom.transform.childCount > 0 && posicionesPowerups != null) {
 					//si hay posiciones de powerups para instancaiar, la intanciacion se hace sobre ellas 
-					GameObject posicionPowerup = posicionesPowerups.GetChild (Random.Range (0, submallaRandom.transform.childCount)).gameObject;
+					GameObject posicionPowerup = posicionesPowerups.GetChild (Random.Range (0, posicionesPowerups.childCount)).gameObject;
 					posicionX = posicionPowerup.transform.position.x;
 					posicionZ = posicionPowerup.transform.position.z;
 				}else{//sino, random también
@@ -461,7 +462,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 				float posicionX, posicionZ;
 				if (submallaRandom.transform.childCount > 0 && posicionesPowerups != null) {
 					//si hay posiciones de powerups para instancaiar, la intanciacion se hace sobre ellas 
-					GameObject posicionPowerup = posicionesPowerups.GetChild (Random.Range (0, submallaRandom.transform.childCount)).gameObject;
+					GameObject posicionPowerup = posicionesPowerups.GetChild (Random.Range (0, posicionesPowerups.childCount)).gameObject;
 					posicionX = posicionPowerup.transform.position.x;
 					posicionZ = posicionPowerup.transform.position.z;
 				}else{//sino, random también

@@ -8,12 +8,12 @@ namespace UnityStandardAssets.Vehicles.Car
     /// <summary>
     /// Forwards a press to the scene's GameController to pause the race.
     /// </summary>
-    public class Pausar : MonoBehaviour
+    public class Pausar : MonoBehaviour, IPointerDownHandler
     {
         public GameObject gameController;
 
         /// <summary>
-        /// Has the IPointerDownHandler signature but the class does not declare that interface.
+        /// Called by the event system when the pause button is pressed.
         /// </summary>
         public void OnPointerDown(PointerEventData data)
         {
