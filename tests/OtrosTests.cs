@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Trabajos 19 a 22: anuncios, carga asíncrona, FPS y efectos.</summary>
+public class OtrosTests : Prueba
+{
+    // Lo que el juego escribe por la salida estándar mientras corren las órdenes.
+    private string Escrito(params string[] lineas)
+    {
+        TextWriter antes = Console.Out;
+        StringWriter escrito = new StringWriter();
+        Console.SetOut(escrito);
+        try
+        {
+            Ordenes(lineas);
+        }
+        finally
+        {
+            Console.SetOut(antes);
+        }
+        return escrito.ToString();
+    }
+
+    private static int ContarAnuncios(string texto)
+    {
+        return texto.Split('\n').Count(l => l.Contains("[anuncio]"));
+    }
+
+    [Fact]
+    public void Anuncios()
+    {
+        // El arranque ya ha mostrado el primero; la sexta visita después muestra otro.
+        Assert.Equal(1, PlayerPrefs.GetInt("vecesPrincipal"));
+        Nombrar();
+        int[] vistos = Enumerable.Range(0, 6).Select(_ => ContarAnuncios(Escrito("MenuManager.Creditos", "CreditsManager.VolverAtras"))).ToArray();
+        Assert.Equal(new[] { 0, 0, 0, 0, 0, 1 }, vistos);
+        Assert.Equal(1, PlayerPrefs.GetInt("vecesPrincipal"));
+        Assert.Equal(1, ContarAnuncios(Escrito("UnityAdsExample.ShowAd")));
+
+        // Sin el servicio iniciado, ShowAd no muestra nada.
+        Motor.Reiniciar();
+        Escenas.Registrar();
+        PlayerPrefs.SetInt("vecesPrincipal", 2);
+        Cargar("menuPrincipal");
+        Assert.Equal(0, ContarAnuncios(Escrito("UnityAdsExample.ShowAd", "wait 0.1")));
+    }
+
+    [Fact]
+    public void CargaAsincrona()
+    {
+        string escrito = Escrito("CargarAsincrono.Jugar", "wait 0.1");
+        Assert.Contains("0%", escrito);
+        Assert.Contains("0.6%", escrito);
+        Assert.Equal("circuito02", Motor.Escena);
+    }
+
+    [Fact]
+    public void MuestraDeFps()
+    {
+        Carrera();
+        Assert.Null(Objeto("FPS"));
+        Assert.Empty(Motor.Etiquetas);
+        GameManager.EsDebug = true;
+        Cargar("jugar");
+        Ordenes("wait 2");
+        Assert.Matches(@"^\d+\.\d ms \(\d+ fps\)$", Motor.Etiquetas.Single());
+        Assert.Contains("gui: 20.0 ms (50 fps)", Pantalla());
+    }
+
+    [Fact]
+    public void Efectos()
+    {
+        Screen.width = 1000;
+        Screen.height = 600;
+        Cargar("menuPrincipal");
+        Vector2 tamaño = Objeto("Fondo").GetComponent<RectTransform>().sizeDelta;
+        Assert.Equal((1020f, 600f), (tamaño.x, tamaño.y));
+
+        Transform cartel = Objeto("Cartel").transform;
+        Ordenes("wait 0.32");
+        Assert.Equal(0.7f, cartel.localScale.x);
+        Assert.Contains("Cartel: NEW CARS", Pantalla());
+        Ordenes("wait 0.7");
+        Assert.Equal(0f, cartel.localScale.x);
+        Assert.DoesNotContain("Cartel: NEW CARS", Pantalla());
+
+        // El cartel de un powerup dura 2 s y su efecto 3 s.
+        Carrera();
+        GameObject pila = Objeto("Jugador").GetComponent<UnityStandardAssets.Vehicles.Car.GameController>().powerUpsBuenos[0];
+        UnityEngine.Object.Instantiate(pila, Objeto("Jugador").transform.position, Quaternion.identity);
+        Ordenes("wait 1.9");
+        Assert.NotNull(Objeto("Cartelpila(Clone)"));
+        Ordenes("wait 0.2");
+        Assert.Null(Objeto("Cartelpila(Clone)"));
+        Assert.NotNull(Objeto("Efecto(Clone)"));
+        Ordenes("wait 1");
+        Assert.Null(Objeto("Efecto(Clone)"));
+    }
+}
