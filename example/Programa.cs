@@ -105,7 +105,8 @@ public class Consola
                 if (campo != null)
                 {
                     // El texto es el resto de la línea, espacios incluidos.
-                    campo.text = partes.Length > 2 ? linea.Trim().Substring(linea.Trim().IndexOf(partes[1]) + partes[1].Length + 1) : "";
+                    string[] tres = linea.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                    campo.text = tres.Length == 3 ? tres[2] : "";
                 }
                 break;
             case "tap":

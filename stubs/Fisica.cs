@@ -172,14 +172,14 @@ namespace UnityEngine
                 cuerpo.velocity = cuerpo.velocity * Math.Max(0f, 1f - cuerpo.drag * Motor.DuracionFotograma);
                 cuerpo.transform.position = cuerpo.transform.position + cuerpo.velocity * Motor.DuracionFotograma;
             }
-            List<BoxCollider> cajas = Colliders();
+            Dictionary<BoxCollider, (Vector3, Vector3)> cajas = Colliders().ToDictionary(c => c, c => c.Caja());
             var ahora = new HashSet<(BoxCollider, BoxCollider)>();
-            foreach (BoxCollider a in cajas.Where(c => c.GetComponent<Rigidbody>() != null))
+            foreach (BoxCollider a in cajas.Keys.Where(c => c.GetComponent<Rigidbody>() != null))
             {
-                foreach (BoxCollider b in cajas.Where(c => c.isTrigger && c.gameObject != a.gameObject))
+                foreach (BoxCollider b in cajas.Keys.Where(c => c.isTrigger && c.gameObject != a.gameObject))
                 {
-                    var (amin, amax) = a.Caja();
-                    var (bmin, bmax) = b.Caja();
+                    var (amin, amax) = cajas[a];
+                    var (bmin, bmax) = cajas[b];
                     if (amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z)
                     {
                         ahora.Add(a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a));

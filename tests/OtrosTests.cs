@@ -90,9 +90,8 @@ public class OtrosTests : Prueba
 
         // El cartel de un powerup dura 2 s y su efecto 3 s.
         Carrera();
-        GameObject pila = Objeto("Jugador").GetComponent<UnityStandardAssets.Vehicles.Car.GameController>().powerUpsBuenos[0];
-        UnityEngine.Object.Instantiate(pila, Objeto("Jugador").transform.position, Quaternion.identity);
-        Ordenes("wait 1.9");
+        Recoger("pila");
+        Ordenes("wait 1.86");
         Assert.NotNull(Objeto("Cartelpila(Clone)"));
         Ordenes("wait 0.2");
         Assert.Null(Objeto("Cartelpila(Clone)"));
