@@ -114,7 +114,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -153,7 +152,7 @@ namespace UnityEngine
                 float? t = caja.Entrada(origen, d);
                 if (t.HasValue && t.Value <= distancia && t.Value < hit.distance)
                 {
-                    hit = new RaycastHit { collider = caja, distance = t.Value, point = origen + d * t.Value };
+                    hit = new RaycastHit { collider = caja, distance = t.Value };
                 }
             }
             return hit.collider != null;

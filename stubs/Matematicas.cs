@@ -1,7 +1,6 @@
 // Sustituto del motor de juego: vectores, cuaterniones, Mathf, Random y los tipos sencillos de
 // rectángulo, color y caja.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -55,11 +54,6 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
         public static Vector3 operator *(float f, Vector3 a) { return a * f; }
         public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x / f, a.y / f, a.z / f); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     public struct Quaternion
