@@ -264,6 +264,7 @@ public class ChampionshipManager : MonoBehaviour {
         PlayerPrefs.SetInt("ronda", 0);
         ronda = 0;
         panelQuitar.SetActive(false);
+        botonJugar.SetActive(true);
         enPausa = false;
         GestionarRonda();
     }

@@ -21,13 +21,12 @@ public class Funciones : MonoBehaviour
     {
         // For example, 75.4 s gives minute 1 and 15.4 s, which prints as "01:15m".
         float minutos = Mathf.Floor(tiempo / 60f);
-        float segundos = tiempo % 60f;
+        float segundos = Mathf.Floor(tiempo % 60f);
         string textMin = minutos.ToString("F0");      // Indica la precisión de decimales que debe almacenar.
         if (minutos < 10f)
         {
             textMin = "0" + textMin;
         }
-        // F0 rounds, so 59.6 s prints as "60" while the minute stays the same.
         string textSec = segundos.ToString("F0");    // Indica la precisión de decimales que debe almacenar.
         if (segundos < 10f)
         {

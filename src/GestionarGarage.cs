@@ -68,6 +68,8 @@ public class GestionarGarage : MonoBehaviour
     /// </summary>
     public void ComprarNitros()
     {
+        // La compra de un coche en la misma escena cambia las monedas guardadas.
+        monedas = PlayerPrefs.GetInt("monedas");
         if (monedas >= 50)
         {
             if (haySonido)
@@ -87,6 +89,9 @@ public class GestionarGarage : MonoBehaviour
     {
         // Each upgrade costs 100 coins and adds 5 km/h, capped at 150: from 100 that is ten
         // purchases. The coins left are saved too.
+        // La compra de un coche en la misma escena cambia las monedas y la velocidad guardadas.
+        monedas = PlayerPrefs.GetInt("monedas");
+        velocidad = PlayerPrefs.GetInt("maxSpeed");
         if (monedas >= 100 && velocidad < 150)
         {
             if (haySonido)

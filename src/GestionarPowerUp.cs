@@ -49,8 +49,8 @@ public class GestionarPowerUp : MonoBehaviour
         if (esJugador && cartel)
         {
             GameObject cartelTemporal = Instantiate(cartel);
-            // The first sign is kept globally; when one already exists the stored one is destroyed
-            // instead.
+            // The sign shown is kept globally; when one already exists it is destroyed and the new
+            // one takes its place.
             if (GameManager.CartelPowerup == null)
             {
                 GameManager.CartelPowerup = cartelTemporal;
@@ -58,6 +58,7 @@ public class GestionarPowerUp : MonoBehaviour
             else
             {
                 Destroy(GameManager.CartelPowerup.gameObject);
+                GameManager.CartelPowerup = cartelTemporal;
             }
 
         }

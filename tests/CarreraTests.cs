@@ -83,7 +83,7 @@ public class CarreraTests : Prueba
         PlayerPrefs.SetFloat("recordCircuito1", 6f);
         Ordenes("MenuManager.JugarTimeAttack", "CircuitSelectionManager.CargarEscena", "wait 4.4");
         Assert.Null(Objeto("Rival1"));
-        Assert.Contains("TextoTiempo: 00:06m", Pantalla());
+        Assert.Contains("TextoTiempo: 00:05m", Pantalla());
         Vuelta();
         Vuelta();
         Vuelta();
@@ -137,9 +137,12 @@ public class CarreraTests : Prueba
         Assert.InRange(Cuerpo("Jugador").velocity.magnitude, velocidad.magnitude - 0.1f, velocidad.magnitude);
         Assert.False(Cuerpo("Jugador").isKinematic);
 
-        Ordenes("wait 1", "GameController.Reiniciar");
+        Ordenes("wait 2.5", "GameController.Reiniciar");
         Assert.Equal("COUNTDOWN", Objeto("Jugador").GetComponent<GameController>().status);
         Assert.Contains("TextoTiempo: 00:00m", Pantalla());
+        Ordenes("wait 4.3");
+        Vuelta();
+        Assert.Contains("TextoTiempoVuelta: 00:00m", Pantalla());
 
         PlayerPrefs.SetInt("ronda", 4);
         Ordenes("GameController.VolverAlMenuDesdePausaCampeonato");
@@ -193,6 +196,15 @@ public class CarreraTests : Prueba
         Ordenes("wait 0.02");
         Assert.Equal(0f, Rueda("Jugador", "RuedaTraseraIzquierda").motorTorque);
         Recoger("pila");
+        Assert.Equal(2000f, Rueda("Jugador", "RuedaTraseraIzquierda").motorTorque);
+        Assert.DoesNotContain("Cartelmoneda", Pantalla());
+
+        // Al volver a la pista desde el césped la pila sigue dando +30: a 125 km/h no frena.
+        Vector3 pista = Objeto("Jugador").transform.position;
+        Vector3 cesped = Objeto("Cesped").transform.position;
+        Ordenes($"move Jugador {cesped.x} 0.5 {cesped.z}", $"move Jugador {pista.x} {pista.y} {pista.z}");
+        Cuerpo("Jugador").velocity = Objeto("Jugador").transform.forward * (125f / 3.6f);
+        Ordenes("wait 0.02");
         Assert.Equal(2000f, Rueda("Jugador", "RuedaTraseraIzquierda").motorTorque);
 
         // Un powerup que nadie coge desaparece a los 20 s.

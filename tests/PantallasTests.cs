@@ -156,6 +156,13 @@ public class PantallasTests : Prueba
         Ordenes("GestionarGarage.ComprarVelocidad");
         Assert.Equal(150, PlayerPrefs.GetInt("maxSpeed"));
         Assert.Equal(1000, PlayerPrefs.GetInt("monedas"));
+
+        // Tras comprar un coche en la misma visita, cada compra gasta de lo que queda.
+        PlayerPrefs.SetInt("monedas", 1900);
+        Cargar("seleccionVehiculo");
+        Ordenes("tap 484 360", "VehicleSelectionManager.ComprarVehiculo", "GestionarGarage.ComprarNitros", "GestionarGarage.ComprarVelocidad");
+        Assert.Equal(750, PlayerPrefs.GetInt("monedas"));
+        Assert.Equal(115, PlayerPrefs.GetInt("maxSpeed"));
     }
 
     [Fact]
@@ -217,6 +224,8 @@ public class PantallasTests : Prueba
         Ordenes("wait 0.2");
         Assert.Null(Objeto("BotonJugar"));
         Assert.Contains(Objeto("ChampionshipManager").GetComponent<ChampionshipManager>().fireworks, f => f.isPlaying);
+        Ordenes("ChampionshipManager.ConfirmarReiniciar", "ChampionshipManager.ReiniciarCampeonato");
+        Assert.NotNull(Objeto("BotonJugar"));
     }
 
     [Fact]

@@ -16,6 +16,8 @@ public class ReglasTests : Prueba
     {
         Assert.Equal("01:15m", Funciones.Instance.ConvertirTiempos(75.4f));
         Assert.Equal("00:05m", Funciones.Instance.ConvertirTiempos(5f));
+        Assert.Equal("00:09m", Funciones.Instance.ConvertirTiempos(9.6f));
+        Assert.Equal("00:59m", Funciones.Instance.ConvertirTiempos(59.6f));
 
         Nombrar();
         PlayerPrefs.SetFloat("vueltaCircuito1", 9999.5f);

@@ -204,9 +204,9 @@ namespace UnityStandardAssets.Vehicles.Car
 
                     if (conPila)
                     {
-                        // Restoring the boost while off the track gives +20, but picking up a
-                        // battery gives +30.
-                        velocidadMaxEnJuego = velocidadMax + 20f;
+                        // Restores the battery boost (+30, as the pickup gives) if it is still
+                        // running when the car returns to the track.
+                        velocidadMaxEnJuego = velocidadMax + 30f;
                     }
                     else
                     {

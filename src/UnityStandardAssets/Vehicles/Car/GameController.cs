@@ -297,6 +297,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 
 			// Iniciamos variables para inicio de carrera
 			tiempo_carrera=0;
+			tiempo_vuelta=0;
 			vueltas = 1;
 			status = "COUNTDOWN";
 			countdown=0;
