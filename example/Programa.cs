@@ -19,12 +19,14 @@ public static class Programa
     {
         // Con --debug arranca como una build de depuración.
         GameManager.EsDebug = args.Contains("--debug");
-        Consola consola = Consola.Arrancar(Console.Out);
+        // Los datos guardados duran entre arranques en playerprefs.txt, en la carpeta de arranque.
+        Consola consola = Consola.Arrancar(Console.Out, "playerprefs.txt");
         string linea;
         while (!Motor.Terminado && (linea = Console.ReadLine()) != null)
         {
             consola.Ejecutar(linea);
         }
+        PlayerPrefs.Save();
         if (Motor.Terminado)
         {
             Console.WriteLine("El juego se ha cerrado.");
@@ -45,10 +47,17 @@ public class Consola
         this.salida = salida;
     }
 
-    /// <summary>Deja el motor limpio, registra las escenas y abre el menú principal.</summary>
-    public static Consola Arrancar(TextWriter salida)
+    /// <summary>
+    /// Deja el motor limpio, lee los datos guardados del archivo (sin archivo empiezan vacíos y
+    /// quedan en memoria), registra las escenas y abre el menú principal.
+    /// </summary>
+    public static Consola Arrancar(TextWriter salida, string archivoGuardados = null)
     {
         Motor.Reiniciar();
+        if (archivoGuardados != null)
+        {
+            PlayerPrefs.Abrir(archivoGuardados);
+        }
         Escenas.Registrar();
         SceneManager.LoadScene("menuPrincipal");
         Motor.Fotograma();

@@ -27,9 +27,13 @@ namespace UnityEngine
         public float mass = 1f;
         public Vector3 centerOfMass;
 
+        // Un cuerpo cinemático no recibe empujes.
         public void AddForce(Vector3 fuerza, ForceMode modo)
         {
-            velocity = velocity + fuerza / mass;
+            if (!isKinematic)
+            {
+                velocity = velocity + fuerza / mass;
+            }
         }
     }
 

@@ -1,14 +1,47 @@
-// Sustituto del motor de juego: datos guardados, tiempo, entrada, pantalla, GUI, registro,
-// aplicación, sonido, partículas, luces, textos 3D y renderers. Guardan su estado y no dibujan
-// ni suenan.
+// Sustituto del motor de juego: datos guardados (en un archivo de texto), tiempo, entrada,
+// pantalla, GUI, registro, aplicación, sonido, partículas, luces, textos 3D y renderers. Guardan
+// su estado y no dibujan ni suenan.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Valores guardados. Con un archivo abierto (Abrir) duran de un arranque al siguiente: una
+    /// línea por clave, "tipo&lt;tab&gt;clave&lt;tab&gt;valor", con tipo int, float o string.
+    /// </summary>
     public static class PlayerPrefs
     {
         internal static readonly SortedDictionary<string, object> valores = new SortedDictionary<string, object>(StringComparer.Ordinal);
+        internal static string archivo;
+
+        /// <summary>Lee los valores del archivo, si existe, y guarda en él a partir de ahora.</summary>
+        public static void Abrir(string ruta)
+        {
+            archivo = ruta;
+            if (!File.Exists(ruta))
+            {
+                return;
+            }
+            foreach (string[] partes in File.ReadAllLines(ruta).Select(l => l.Split('\t', 3)).Where(p => p.Length == 3))
+            {
+                valores[partes[1]] = partes[0] == "int" ? int.Parse(partes[2], CultureInfo.InvariantCulture)
+                    : partes[0] == "float" ? float.Parse(partes[2], CultureInfo.InvariantCulture) : (object)partes[2];
+            }
+        }
+
+        /// <summary>Escribe los valores en el archivo abierto; sin archivo quedan solo en memoria.</summary>
+        public static void Save()
+        {
+            if (archivo != null)
+            {
+                File.WriteAllLines(archivo, valores.Select(par => (par.Value is int ? "int" : par.Value is float ? "float" : "string")
+                    + "\t" + par.Key + "\t" + Convert.ToString(par.Value, CultureInfo.InvariantCulture)));
+            }
+        }
 
         public static bool HasKey(string clave) { return valores.ContainsKey(clave); }
         public static void DeleteAll() { valores.Clear(); }

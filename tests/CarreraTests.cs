@@ -156,14 +156,17 @@ public class CarreraTests : Prueba
     [Fact]
     public void Conduccion()
     {
-        Carrera();
+        // Un nitro en la cuenta atrás se gasta, pero el coche, congelado, no se mueve.
+        Nombrar();
+        Ordenes("MenuManager.JugarCarrera", "CircuitSelectionManager.CargarEscena", "wait 1", "CarController.AplicarNitro", "wait 3.2");
+        Assert.Contains("TextoVelocidad: 0 Km/h", Pantalla());
         Ordenes("axis Horizontal -1", "axis Vertical 1");
         Assert.Equal(-25f, Rueda("Jugador", "RuedaDelanteraDerecha").steerAngle);
         Assert.Equal(2000f, Rueda("Jugador", "RuedaTraseraIzquierda").motorTorque);
 
         Ordenes("CarController.AplicarNitro");
         CarController coche = Objeto("Jugador").GetComponent<CarController>();
-        Assert.Contains("TextoNitros: 2", Pantalla());
+        Assert.Contains("TextoNitros: 1", Pantalla());
         Assert.True(coche.sonidoNitro.isPlaying);
         Assert.True(coche.efectoNitro.GetComponent<ParticleSystem>().isPlaying);
         Assert.InRange(Cuerpo("Jugador").velocity.magnitude, 19f, 20f);

@@ -25,6 +25,16 @@ public class OtrosTests : Prueba
         return escrito.ToString();
     }
 
+    // Un arranque del anfitrión, con las órdenes como entrada; devuelve lo que escribe.
+    private static string Arrancar(params string[] lineas)
+    {
+        StringWriter escrito = new StringWriter();
+        Console.SetIn(new StringReader(string.Join("\n", lineas)));
+        Console.SetOut(escrito);
+        Programa.Main(new string[0]);
+        return escrito.ToString();
+    }
+
     private static int ContarAnuncios(string texto)
     {
         return texto.Split('\n').Count(l => l.Contains("[anuncio]"));
@@ -47,6 +57,35 @@ public class OtrosTests : Prueba
         PlayerPrefs.SetInt("vecesPrincipal", 2);
         Cargar("menuPrincipal");
         Assert.Equal(0, ContarAnuncios(Escrito("UnityAdsExample.ShowAd", "wait 0.1")));
+    }
+
+    [Fact]
+    public void DatosGuardadosEntreArranques()
+    {
+        string carpeta = Directory.CreateTempSubdirectory().FullName;
+        string antes = Directory.GetCurrentDirectory();
+        TextReader entrada = Console.In;
+        TextWriter salida = Console.Out;
+        try
+        {
+            Directory.SetCurrentDirectory(carpeta);
+            Arrancar("type ValorNombre Ana Maria", "MenuManager.AceptarNombre", "MenuManager.Settings", "SettingsManager.CambiarNivel");
+            string segundo = Arrancar("show", "prefs", "MenuManager.Salir");
+            Assert.DoesNotContain("PanelNombre", segundo);
+            Assert.Contains("nombreJugador = Ana Maria", segundo);
+            Assert.Contains("nivel = MEDIUM", segundo);
+            Assert.Equal(2, PlayerPrefs.GetInt("vecesPrincipal"));
+            Assert.Equal(9999.99f, PlayerPrefs.GetFloat("vueltaCircuito1"));
+            Arrancar();
+            Assert.Equal(3, PlayerPrefs.GetInt("vecesPrincipal"));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(antes);
+            Console.SetIn(entrada);
+            Console.SetOut(salida);
+            Directory.Delete(carpeta, true);
+        }
     }
 
     [Fact]
