@@ -8,15 +8,15 @@ using Xunit;
 /// <summary>Trabajos 19 a 22: anuncios, carga asíncrona, FPS y efectos.</summary>
 public class OtrosTests : Prueba
 {
-    // Lo que el juego escribe por la salida estándar mientras corren las órdenes.
-    private string Escrito(params string[] lineas)
+    // Lo que se escribe por la salida estándar mientras corre la acción.
+    private static string Capturar(Action accion)
     {
         TextWriter antes = Console.Out;
         StringWriter escrito = new StringWriter();
         Console.SetOut(escrito);
         try
         {
-            Ordenes(lineas);
+            accion();
         }
         finally
         {
@@ -25,14 +25,17 @@ public class OtrosTests : Prueba
         return escrito.ToString();
     }
 
+    // Lo que el juego escribe mientras corren las órdenes.
+    private string Escrito(params string[] lineas)
+    {
+        return Capturar(() => Ordenes(lineas));
+    }
+
     // Un arranque del anfitrión, con las órdenes como entrada; devuelve lo que escribe.
     private static string Arrancar(params string[] lineas)
     {
-        StringWriter escrito = new StringWriter();
         Console.SetIn(new StringReader(string.Join("\n", lineas)));
-        Console.SetOut(escrito);
-        Programa.Main(new string[0]);
-        return escrito.ToString();
+        return Capturar(() => Programa.Main(new string[0]));
     }
 
     private static int ContarAnuncios(string texto)
@@ -65,7 +68,6 @@ public class OtrosTests : Prueba
         string carpeta = Directory.CreateTempSubdirectory().FullName;
         string antes = Directory.GetCurrentDirectory();
         TextReader entrada = Console.In;
-        TextWriter salida = Console.Out;
         try
         {
             Directory.SetCurrentDirectory(carpeta);
@@ -83,7 +85,6 @@ public class OtrosTests : Prueba
         {
             Directory.SetCurrentDirectory(antes);
             Console.SetIn(entrada);
-            Console.SetOut(salida);
             Directory.Delete(carpeta, true);
         }
     }

@@ -62,10 +62,10 @@ public abstract class Prueba
     }
 
     /// <summary>Desde el menú: nombre, modo y circuito elegidos, hasta que acaba la cuenta atrás.</summary>
-    protected void Carrera(string boton = "MenuManager.JugarCarrera")
+    protected void Carrera()
     {
         Nombrar();
-        Ordenes(boton, "CircuitSelectionManager.CargarEscena", "wait 4.2");
+        Ordenes("MenuManager.JugarCarrera", "CircuitSelectionManager.CargarEscena", "wait 4.2");
     }
 
     protected void Vuelta(string coche = "Jugador")
