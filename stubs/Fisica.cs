@@ -19,13 +19,40 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
+        private Vector3 velocidad;
+        private bool cinematico;
         public Vector3 angularVelocity;
-        public bool isKinematic;
         public float drag;
         public float angularDrag = 0.05f;
         public float mass = 1f;
         public Vector3 centerOfMass;
+
+        // Como en el motor, un cuerpo cinemático no tiene velocidad: la pierde al congelarse y no
+        // toma la que se le da.
+        public bool isKinematic
+        {
+            get { return cinematico; }
+            set
+            {
+                cinematico = value;
+                if (value)
+                {
+                    velocidad = Vector3.zero;
+                }
+            }
+        }
+
+        public Vector3 velocity
+        {
+            get { return velocidad; }
+            set
+            {
+                if (!cinematico)
+                {
+                    velocidad = value;
+                }
+            }
+        }
 
         // Un cuerpo cinemático no recibe empujes.
         public void AddForce(Vector3 fuerza, ForceMode modo)

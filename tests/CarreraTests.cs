@@ -122,8 +122,9 @@ public class CarreraTests : Prueba
     public void Pausa()
     {
         Carrera();
-        Ordenes("CarController.AplicarNitro", "press BotonPausa");
+        Ordenes("CarController.AplicarNitro");
         Vector3 velocidad = Cuerpo("Jugador").velocity;
+        Ordenes("press BotonPausa");
         Vector3 posicion = Objeto("Jugador").transform.position;
         Ordenes("wait 0.5");
         Assert.Contains("PanelPausa: PAUSE", Pantalla());

@@ -134,8 +134,17 @@ public class ReglasTests : Prueba
 
         // Parado más de 3 s (nivel fácil) vuelve al waypoint anterior a su objetivo.
         Cuerpo("Rival1").velocity = Vector3.zero;
-        Ordenes("wait 3");
+        Ordenes("wait 3.1");
         Assert.Equal(Objeto("Waypoint8").transform.position, Objeto("Rival1").transform.position);
+
+        // Lento dos veces 2 s, con un arranque entre medias, no está bloqueado: no vuelve atrás.
+        Ordenes("wait 2");
+        Cuerpo("Rival1").velocity = Objeto("Rival1").transform.forward * 30f;
+        Ordenes("wait 0.02");
+        Cuerpo("Rival1").velocity = Vector3.zero;
+        Vector3 donde = Objeto("Rival1").transform.position;
+        Ordenes("wait 2");
+        Assert.Equal(donde, Objeto("Rival1").transform.position);
     }
 
     [Fact]

@@ -800,6 +800,11 @@ namespace UnityStandardAssets.Vehicles.Car
                     respawnCounter = 0; //reinicia el contador
                 }
             }
+            else
+            {
+                // Solo cuenta el tiempo parado seguido: si vuelve a moverse, no está bloqueado.
+                respawnCounter = 0;
+            }
         }
 
     }//CarAI

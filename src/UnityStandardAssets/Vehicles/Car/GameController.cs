@@ -676,8 +676,9 @@ namespace UnityStandardAssets.Vehicles.Car{
 			hud.SetActive(true);
 			this.status = this.oldStatus;
 			//recolocamos al rigidbody y a sus variables tal en lugar que estuviera antes del pausado
+			// En la cuenta atrás siguen quietos, como antes de la pausa.
 			for (int i = 0; i < 4; i++) {
-				this.coches [i].GetComponent<Rigidbody> ().isKinematic = true;
+				this.coches [i].GetComponent<Rigidbody> ().isKinematic = this.status == "COUNTDOWN";
 				this.coches [i].GetComponent<Rigidbody> ().velocity = this.velocidades [i];
 			}
 		}
