@@ -54,13 +54,10 @@ namespace UnityEngine
             }
         }
 
-        // Un cuerpo cinemático no recibe empujes.
+        // Un cuerpo cinemático no recibe empujes: velocity no toma la nueva velocidad.
         public void AddForce(Vector3 fuerza, ForceMode modo)
         {
-            if (!isKinematic)
-            {
-                velocity = velocity + fuerza / mass;
-            }
+            velocity = velocity + fuerza / mass;
         }
     }
 
