@@ -424,7 +424,8 @@ public static class Escenas
             }
         }
         Vector3 centro = new Vector3(largo / 2f, -0.1f, ancho / 2f), tamaño = new Vector3(largo - 10f, 0.2f, ancho - 10f);
-        Caja("Cesped", pista, centro, tamaño, "fuera_circuito", false).gameObject.AddComponent<Renderer>().bounds = new Bounds(centro + new Vector3(400f, 0f, 185f), tamaño);
+        // El césped no es un tramo de la pista: ahí no van monedas ni powerups.
+        Caja("Cesped", circuito.transform, centro, tamaño, "fuera_circuito", false);
 
         Vector3[] salidas = { new Vector3(14f, 0.5f, -2.5f), new Vector3(14f, 0.5f, 2.5f), new Vector3(8f, 0.5f, -2.5f), new Vector3(8f, 0.5f, 2.5f) };
         for (int i = 0; i < 4; i++)

@@ -128,9 +128,12 @@ public class VehicleSelectionManager : MonoBehaviour
                     RaycastHit hit;
                     if (Physics.Raycast(ray, out hit))
                     {
-                        // A hit on an object without CarProperties passes null and fails on the
-                        // index read.
-                        ActivarVehiculo(hit.collider.gameObject.GetComponent<CarProperties>());
+                        // Only a hit on a car (an object with CarProperties) selects it.
+                        CarProperties propiedades = hit.collider.gameObject.GetComponent<CarProperties>();
+                        if (propiedades != null)
+                        {
+                            ActivarVehiculo(propiedades);
+                        }
                     }
 
                 }

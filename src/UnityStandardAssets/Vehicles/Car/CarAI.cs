@@ -493,6 +493,9 @@ namespace UnityStandardAssets.Vehicles.Car
                     if (vueltas == GameManager.NumeroVueltas + 1) // llega a meta
                     {
                         llegoAMeta = true;
+                        // Ya no se conduce: sin motor, no sigue acelerando tras la meta.
+                        m_WheelColliders[2].motorTorque = 0f;
+                        m_WheelColliders[3].motorTorque = 0f;
                         CalcularPuntosClasificacion();
 
                         // a la clasificación metemos el objeto cuando llegue aquí

@@ -55,6 +55,7 @@ namespace UnityStandardAssets.Vehicles.Car
         // power ups
         private bool enAceite;
         private float tiempoAceite;
+        private float torqueInicial; // fuerza del coche antes del aceite
         private bool conPila;
         private float tiempoPila;
         private bool conBomba;
@@ -96,6 +97,7 @@ namespace UnityStandardAssets.Vehicles.Car
             // obtenemos los componentes del objeto
             m_Rigidbody = GetComponent<Rigidbody>();
             m_Rigidbody.centerOfMass = centroDeGravedad.localPosition;
+            torqueInicial = m_FullTorqueOverAllWheels;
 
             _efectoSonido = GetComponent<AudioSource>();
             _particulasNitro = efectoNitro.GetComponent<ParticleSystem>();
@@ -275,7 +277,7 @@ namespace UnityStandardAssets.Vehicles.Car
                 // Resets to a fixed drag of 0.1 rather than a value chosen by level.
                 m_Rigidbody.drag = 0.1f;
                 m_Rigidbody.angularDrag = 1f;
-                m_FullTorqueOverAllWheels = 2000f; // valor que devuelve el powerUp a su condición antigua
+                m_FullTorqueOverAllWheels = torqueInicial; // valor que devuelve el powerUp a su condición antigua
             }
 
 
@@ -326,6 +328,11 @@ namespace UnityStandardAssets.Vehicles.Car
                 }
 
             }
+            // Por encima de la última marcha se queda en ella.
+            if (i == gearRatio.Length)
+            {
+                i--;
+            }
 
             if (i == 0)
             {
@@ -336,7 +343,7 @@ namespace UnityStandardAssets.Vehicles.Car
                 minSpeed = gearRatio[i - 1];
             }
 
-            // Clamps to index 4, so gearRatio needs at least five entries.
+            // Clamps to index 4: at most five gears are used.
             if (i > 4)
             {
                 i = 4;

@@ -409,7 +409,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 			//los powerups (PosicionesPowerups), para ello se le ha añadido un pequeño offset a su
 			//posicion para que la moneda no termine cortada por la mitad y mal instanciada
 			for (int i = 0; i < this.monedasAGenerar; i++){
-				int numeroRandom = Random.Range (0, this.pistas.transform.childCount - 1);
+				int numeroRandom = Random.Range (0, this.pistas.transform.childCount);
 				GameObject submallaRandom = this.pistas.transform.GetChild (numeroRandom).gameObject;
 				Transform posicionesPowerups = submallaRandom.transform.Find ("PosicionesPowerups");
 				float posicionX, posicionZ;
@@ -457,7 +457,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 			for (int i = 0; i < 100; i++){
 				//se proceee a intentar situarlos en una posicion dentro de PosicionesPowerups de la pista, 
 				//con caa tipo de pista disponemos de varias PosicionesPowerups
-				int numeroRandom = Random.Range (0, this.pistas.transform.childCount - 1);
+				int numeroRandom = Random.Range (0, this.pistas.transform.childCount);
 				GameObject submallaRandom = this.pistas.transform.GetChild (numeroRandom).gameObject;
 				Transform posicionesPowerups = submallaRandom.transform.Find ("PosicionesPowerups");
 				float posicionX, posicionZ;
@@ -493,7 +493,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 		{
 			// Randomizador de posiciones de partida
 			for (int i = array.Length - 1; i > 0; i--){
-				int indiceAleatorio = Random.Range(0, i);
+				int indiceAleatorio = Random.Range(0, i + 1);
 				Transform temporal = array[i];
 				array[i] = array[indiceAleatorio];
 				array[indiceAleatorio] = temporal;
