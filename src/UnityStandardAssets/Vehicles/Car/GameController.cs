@@ -489,12 +489,12 @@ namespace UnityStandardAssets.Vehicles.Car{
 			}
 		}
 
-		public static void RandomizeArray<Transform>(Transform[] array)
+		public static void RandomizeArray<T>(T[] array)
 		{
 			// Randomizador de posiciones de partida
 			for (int i = array.Length - 1; i > 0; i--){
 				int indiceAleatorio = Random.Range(0, i + 1);
-				Transform temporal = array[i];
+				T temporal = array[i];
 				array[i] = array[indiceAleatorio];
 				array[indiceAleatorio] = temporal;
 			}
