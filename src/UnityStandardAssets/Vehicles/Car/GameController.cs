@@ -128,7 +128,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 		public GameObject botonMenuClasificacion;
 		public GameObject botonSiguienteClasificacion;
 		public GameObject botonReiniciarClasificacion;
-		private Rigidbody _ridigBody;
+		private Rigidbody _rigidBody;
 
 		// * * * * * * * It's the "Constructor"...it handles how somethings it's set at the beginnnig" * * * * *  * * * * *  * * * *//
 
@@ -162,7 +162,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 			this.tiemposCarrera = new float[4];
 
 			// Obtenemos las propiedades fisicas de vehiculo del jugador
-			_ridigBody = GetComponent<Rigidbody>();
+			_rigidBody = GetComponent<Rigidbody>();
 
 			// Establecemos la dificultad del juego, la cual determina el componente agresivo de los demás vehículos
 			EstablecerDificultad();
@@ -519,8 +519,8 @@ namespace UnityStandardAssets.Vehicles.Car{
 					tiempo_atras -= Time.deltaTime;
 
 					// Iniciamos el movimiento del vehiculo del jugador
-					if (_ridigBody.isKinematic) {
-						_ridigBody.isKinematic = false;
+					if (_rigidBody.isKinematic) {
+						_rigidBody.isKinematic = false;
 					}
 
 					// Comprobamos si tenemos que apagar el countdown de inicio de carrera
@@ -940,7 +940,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 		private void ActualizarUI()
 		{
 			//calculo en tiempo de juego de la velocidad del vehiculo en m/s a la que realiza las distintas iteraciones en tiempo transcurrido
-			var velocidadKmp=(int)(_ridigBody.velocity.magnitude * 3.6f);
+			var velocidadKmp=(int)(_rigidBody.velocity.magnitude * 3.6f);
 			txt_velocidad.text = velocidadKmp.ToString()+" Km/h";
 			//pasamos los valores en tiempo reales a los textos instanciados en escena
 			txt_vueltas.text = vueltas.ToString()+"/3";
