@@ -943,7 +943,7 @@ namespace UnityStandardAssets.Vehicles.Car{
 			var velocidadKmp=(int)(_rigidBody.velocity.magnitude * 3.6f);
 			txt_velocidad.text = velocidadKmp.ToString()+" Km/h";
 			//pasamos los valores en tiempo reales a los textos instanciados en escena
-			txt_vueltas.text = vueltas.ToString()+"/3";
+			txt_vueltas.text = vueltas.ToString()+"/"+GameManager.NumeroVueltas;
 			//En la prueba de actualizacion es cuando descontamos el tiempo de la carrera si estamos en Modo Juego Time Attack
 			if (modoDeJuego == "TIMEATTACK"){
 				txt_tiempo.text = Funciones.Instance.ConvertirTiempos (this.tiempo_atras);
