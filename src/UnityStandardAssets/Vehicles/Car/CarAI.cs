@@ -368,12 +368,11 @@ namespace UnityStandardAssets.Vehicles.Car
         private void Mover()
         {
 
-            float m = m_Rigidbody.velocity.magnitude * 3.6f;
             // Converts m/s to km/h, for example 25 m/s becomes 90 km/h.
-            velocidad_actual = m; // para usarse desde otra clase, al estar oculto en el inspector el rigidbody
+            velocidad_actual = m_Rigidbody.velocity.magnitude * 3.6f; // para usarse desde otra clase, al estar oculto en el inspector el rigidbody
 
             // si la velocidad del coche es inferior a la máxima (en func del terreno), puede seguir acelerando
-            if (m <= velocidadMaxEnJuego && !inSector)
+            if (velocidad_actual <= velocidadMaxEnJuego && !inSector)
             {
                 m_WheelColliders[2].motorTorque = max_torque;
                 m_WheelColliders[3].motorTorque = max_torque;
@@ -421,10 +420,10 @@ namespace UnityStandardAssets.Vehicles.Car
 
             // waypointSiguiente must be a valid child index; ComprobarWaypoint wraps it to 0 after
             // the last one.
-            Vector3 v3 = contenedor_waypoints.transform.GetChild(waypointSiguiente).position;
+            Vector3 waypoint = contenedor_waypoints.transform.GetChild(waypointSiguiente).position;
 
             // distancia entre el coche y el siguiente waypoint
-            float distancia = Vector3.Distance(transform.position, v3);
+            float distancia = Vector3.Distance(transform.position, waypoint);
 
             // Example: lap 2, next waypoint 5, 50 m away gives 200000 + 5000 + 150 = 205150. Past
             // 200 m the distance term goes negative.
