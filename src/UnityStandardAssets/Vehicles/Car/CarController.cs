@@ -230,7 +230,7 @@ namespace UnityStandardAssets.Vehicles.Car
 
 
             // CONTROL DE VELOCIDAD
-            float m = m_Rigidbody.velocity.magnitude * 3.6f;
+            float velocidad = m_Rigidbody.velocity.magnitude * 3.6f;
 
 
             // CONTROL DE GIROS
@@ -238,7 +238,7 @@ namespace UnityStandardAssets.Vehicles.Car
             m_WheelColliders[1].steerAngle = steering * m_MaximumSteerAngle;
 
             // si la velocidad del coche es inferior a la máxima (en func del terreno), puede seguir acelerando
-            if (m <= velocidadMaxEnJuego)
+            if (velocidad <= velocidadMaxEnJuego)
             {
 
                 m_WheelColliders[2].motorTorque = m_FullTorqueOverAllWheels * accel;
