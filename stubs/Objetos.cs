@@ -92,11 +92,6 @@ namespace UnityEngine
         {
             return gameObject.GetComponent<T>();
         }
-
-        public Component GetComponent(Type tipo)
-        {
-            return gameObject.GetComponent(tipo);
-        }
     }
 
     public class Behaviour : Component

@@ -16,13 +16,13 @@ namespace UnityStandardAssets.Vehicles.Car
             CarAI carAI = other.GetComponent<CarAI>();
 
             // obtenemos los elementos que se van a modificar
-            Rigidbody rigidBody = other.GetComponent(typeof(Rigidbody)) as Rigidbody;
+            Rigidbody rigidBody = other.GetComponent<Rigidbody>();
 
             // sólo actuamos en los coches IA
             if (other.CompareTag("AI"))
             {
                 // Speed in km/h, written by CarAI.Mover on each physics step.
-                float velocidad_actual = other.GetComponent<CarAI>().velocidad_actual;
+                float velocidad_actual = carAI.velocidad_actual;
 
                 // sólo si la velocidad es mayor que la velocidad de control, los frenamos
                 if (velocidad_actual >= minCarSpeed)
@@ -31,7 +31,7 @@ namespace UnityStandardAssets.Vehicles.Car
                     carAI.inSector = true;
 
                     // damos el valor del drag de frenado de cada coche
-                    rigidBody.drag = other.GetComponent<CarAI>().dragFrenado;
+                    rigidBody.drag = carAI.dragFrenado;
 
                     // frenar los frenos traseros...
                     carAI.m_WheelColliders[2].brakeTorque = maxBreakTorque;
@@ -46,7 +46,7 @@ namespace UnityStandardAssets.Vehicles.Car
                     carAI.inSector = false;
 
                     // damos el valor del drag del nivel de cada coche
-                    rigidBody.drag = other.GetComponent<CarAI>().dragNivel;
+                    rigidBody.drag = carAI.dragNivel;
 
 
                     // Below minCarSpeed the brakes are released so the car can pick up speed again
@@ -63,14 +63,14 @@ namespace UnityStandardAssets.Vehicles.Car
         {
 
             // obtenemos los elementos que se van a modificar
-            Rigidbody rigidBody = other.GetComponent(typeof(Rigidbody)) as Rigidbody;
+            Rigidbody rigidBody = other.GetComponent<Rigidbody>();
             CarAI carAI = other.GetComponent<CarAI>();
 
             // sólo actuamos en los coches IA
             if (other.CompareTag("AI"))
             {
                 // damos el valor del drag del nivel de cada coche
-                rigidBody.drag = other.GetComponent<CarAI>().dragNivel;
+                rigidBody.drag = carAI.dragNivel;
                 // Clearing the flag hands rear torque control back to CarAI.Mover.
                 carAI.inSector = false;
 
