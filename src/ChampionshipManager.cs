@@ -92,7 +92,7 @@ public class ChampionshipManager : MonoBehaviour {
 
         // Almacena la información de las 4 tablas de clasificación.
         Text valor, total;
-        int vueltas, puntosTotal;
+        int puntosRonda, puntosTotal;
 
         // Carga la información de los 6 circuitos de cada coche.
         for (int c = 0; c < 4; c++)
@@ -103,14 +103,14 @@ public class ChampionshipManager : MonoBehaviour {
             for (int n = 0; n < 6; n++)
             {
                 // Leemos los puntos que tiene en memoria.
-                vueltas = PlayerPrefs.GetInt("puntos" + c.ToString() + n.ToString());
+                puntosRonda = PlayerPrefs.GetInt("puntos" + c.ToString() + n.ToString());
 
                 // Busca en la ventana el componente que contiene los puntos y le asigna el valor obtenido de la memoria.
                 valor = GameObject.Find("Valor" + c.ToString() + n.ToString()).GetComponent<Text>();
-                valor.text = vueltas.ToString();
+                valor.text = puntosRonda.ToString();
 
                 // Acumula los puntos a los acumulados de ese conductor.
-                puntosTotal += vueltas;
+                puntosTotal += puntosRonda;
             }
 
             // Busca en la ventana el componente que contiene la suma de los puntos de cada conductor.
