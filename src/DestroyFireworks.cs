@@ -5,18 +5,18 @@ using UnityEngine;
 /// </summary>
 public class DestroyFireworks : MonoBehaviour {
 
-    private float tiempoAparacion;              // Guarda el instante en que se ha lanzado el fuego.      
+    private float tiempoAparicion;              // Guarda el instante en que se ha lanzado el fuego.      
     public float tiempoActivo = 3f;             // Tiempo al cabo del cual el fuego desaparece.
 
     private void Start ()
     {
-        tiempoAparacion = Time.time;
+        tiempoAparicion = Time.time;
 	}
 
     // Comprueba cuando el fuego ha alcanzado el tiempo de vida para destruirlo.
     private void Update ()
     {
-		if (Time.time > tiempoAparacion + tiempoActivo)
+		if (Time.time > tiempoAparicion + tiempoActivo)
         {
             Destroy(gameObject);
         }

@@ -11,15 +11,15 @@ public class EscalarImagen : MonoBehaviour {
     // Ajusta el ratio del objeto que llama el script (tipo Imagen).
     private void Start ()
     {
-        float heigth = Screen.height;
+        float height = Screen.height;
         float width = Screen.height * imageRatio;
         if(width < Screen.width)
         {
             width = Screen.width;
             // When the screen is wider than the ratio allows, width matches the screen. The extra
             // 1 unit of height stops a gap from rounding.
-            heigth = width / imageRatio + 1f;
+            height = width / imageRatio + 1f;
         }
-        GetComponent<RectTransform>().sizeDelta = new Vector2(width, heigth);
+        GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
     }
 }
