@@ -415,7 +415,6 @@ public static class Escenas
         for (int t = 0; t < 4; t++)
         {
             BoxCollider tramo = Caja("Tramo" + (t + 1), pista, tramos[t, 0], tramos[t, 1], "circuito", false);
-            tramo.gameObject.AddComponent<Renderer>().bounds = new Bounds(tramos[t, 0] + new Vector3(400f, 0f, 185f), tramos[t, 1]);
             Transform sitios = Objeto("PosicionesPowerups", tramo.transform).transform;
             float[] fracciones = { 0.25f, 0.4f, 0.75f };
             foreach (float f in fracciones)

@@ -163,11 +163,5 @@ namespace UnityEngine
     {
         public Vector3 min;
         public Vector3 max;
-
-        public Bounds(Vector3 centro, Vector3 tamaño)
-        {
-            min = centro - tamaño / 2f;
-            max = centro + tamaño / 2f;
-        }
     }
 }
